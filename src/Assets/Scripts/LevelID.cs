@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LevelID : MonoBehaviour {
+
+    public int level;
+    public float bestTime;
+}
