@@ -64,9 +64,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
             this.InApp_noads.text = m_StoreController.products.WithID("no_ads").metadata.localizedPriceString;
             GameObject.Find("button_no_ads").GetComponent<Button>().interactable = true;
         }
-        this.InApp_one.text = this.m_StoreController.products.WithID("1000_coins").metadata.localizedPriceString;
-        this.InApp_two.text = this.m_StoreController.products.WithID("5000_coins").metadata.localizedPriceString;
-        this.InApp_three.text = this.m_StoreController.products.WithID("15000_coins").metadata.localizedPriceString;
+        this.InApp_one.text = m_StoreController.products.WithID("1000_coins").metadata.localizedPriceString;
+        this.InApp_two.text = m_StoreController.products.WithID("5000_coins").metadata.localizedPriceString;
+        this.InApp_three.text = m_StoreController.products.WithID("15000_coins").metadata.localizedPriceString;
     }
     private void FixedUpdate()
     {

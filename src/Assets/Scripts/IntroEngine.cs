@@ -71,7 +71,6 @@ public class IntroEngine : MonoBehaviour
     private void SetLanguage() {
       
         string language = Application.systemLanguage.ToString();
-        language = "Italian";
         Text mex_extratime = GameObject.Find("extratime_desc").GetComponent<Text>();
         Text mex_invisibility = GameObject.Find("invisibility_desc").GetComponent<Text>();
         Text mex_blocktraps = GameObject.Find("blocktraps_desc").GetComponent<Text>();
@@ -177,6 +176,7 @@ public class IntroEngine : MonoBehaviour
         Input.multiTouchEnabled = false;
 
         title = GameObject.Find("title");
+        SetLanguage();
 
 
         

@@ -640,7 +640,7 @@ public class Player : MonoBehaviour {
 
     void showRate () {
         gameObject.GetComponent<RatePref>().LoadPref();
-        if (isRestarting < gameObject.GetComponent<Config>().tries && rateIs < gameObject.GetComponent<Config>().rating) {
+        if (isRestarting < gameObject.GetComponent<Config>().tries && gameObject.GetComponent<RatePref>().rateIs < gameObject.GetComponent<Config>().rating) {
             if (levelNumber == gameObject.GetComponent<Config>().level_one || levelNumber == gameObject.GetComponent<Config>().level_two) {
                 GameObject.Find("btn_no").GetComponent<Button>().onClick.AddListener(gameObject.GetComponent<Player>().hideRate);
                 GameObject.Find("btn_notnow").GetComponent<Button>().onClick.AddListener(gameObject.GetComponent<Player>().notNowRate);

@@ -1,0 +1,5 @@
+[System.Serializable]
+class adsPreference
+{
+    public string adServed;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DialogEngine : MonoBehaviour
+{
+    public bool dialogIsActive;
+}
