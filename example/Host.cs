@@ -269,7 +269,7 @@ public static class Host
         UI("greenBlock_pause", win);
         UI("title_victory", win);
         UI("rotating_ball", win);
-        UI("btn_leaderboard", win, typeof(Image)).GetComponent<Image>().color = new Color32(255, 255, 255, 80);
+        ButtonTo("btn_leaderboard", win, player.ShowLeaderboard).GetComponent<Image>().color = new Color32(255, 255, 255, 80);
         Label("starsrequired", win, "STARS REQUIRED").color = new Color32(255, 255, 255, 0);
         var rate = UI("rate_pop", win, typeof(CanvasGroup));
         Hidden(rate);

@@ -77,6 +77,7 @@ namespace UnityEngine
             bools[name] = value;
         }
 
+        // host-side
         public bool GetBool(string name)
         {
             bool value;
@@ -93,7 +94,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public Color startColor = Color.white;
-        public bool isPlaying { get; private set; }
+        public bool isPlaying { get; private set; } // host-side
 
         public void Play(bool withChildren = true)
         {
@@ -109,11 +110,9 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume = 1;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
         }
     }
 
@@ -131,11 +130,6 @@ namespace UnityEngine
         public void SetAlpha(float alpha)
         {
             this.alpha = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return alpha;
         }
     }
 }

@@ -28,7 +28,7 @@ namespace GooglePlayGames
 
 namespace GameAnalyticsSDK
 {
-    public enum GAProgressionStatus { Undefined, Start, Complete, Fail }
+    public enum GAProgressionStatus { Complete }
 
     public static class GameAnalytics
     {

@@ -400,7 +400,7 @@ namespace UnityEngine
 
     public enum KeyCode { Escape, X, Z }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Ended }
 
     public struct Touch
     {
