@@ -81,9 +81,9 @@ public abstract class GameTest
     }
 
     // The config fetch takes real time.
-    protected static void WaitFor(Func<bool> done)
+    protected static void WaitFor(Func<bool> done, int frames = 500)
     {
-        for (int i = 0; i < 500 && !done(); i++)
+        for (int i = 0; i < frames && !done(); i++)
         {
             Host.Frames(1);
             Thread.Sleep(10);

@@ -352,7 +352,7 @@ public class LevelTests : GameTest
         Object.DontDestroyOnLoad(new GameObject("premium_token"));
         StartLevel(4);
         Win();
-        Host.Frames(50);
+        WaitFor(() => false, 50);
         Assert.Equal(2, log.ToString().Split('\n').Count(l => l.StartsWith("Config received")));
         Assert.Equal(60, Saved().Coins);
     }
