@@ -51,9 +51,10 @@ namespace UnityEngine
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore)
         {
-            if (Pair(collider1, collider2) >= 0)
+            int pair = Pair(collider1, collider2);
+            if (pair >= 0)
             {
-                ignored.RemoveAt(Pair(collider1, collider2));
+                ignored.RemoveAt(pair);
             }
             if (ignore)
             {
