@@ -86,6 +86,13 @@ public class LevelTests : GameTest
         Input.ReleaseKey(KeyCode.X);
         Assert.Equal(x + 3f, player.transform.position.x, 3);
         Assert.True(player.isFast);
+
+        float background = GameObject.Find("background").transform.position.x;
+        for (int i = 0; i < 10; i++)
+        {
+            Engine.Frame(1 / 144f);
+        }
+        Assert.True(GameObject.Find("background").transform.position.x > background);
     }
 
     [Fact]

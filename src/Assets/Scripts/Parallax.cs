@@ -25,7 +25,7 @@ public class Parallax : MonoBehaviour {
         playerSpeed = Player.GetComponent<Player>().playerSpeed;
 
         currentPos = Player.GetComponent<Transform>().position.x;
-        mainSpeed = 1000 * Time.deltaTime * (currentPos - storedPos);
+        mainSpeed = (currentPos - storedPos) / Time.deltaTime;
         storedPos = currentPos;
 
 
