@@ -199,7 +199,7 @@ public class IntroEngine : MonoBehaviour
                     LevelStar.GetComponent<Button>().interactable = true;
                     GameObject testo = LevelStar.transform.FindChild("level_number").gameObject;
 
-                    testo.gameObject.GetComponent<Text>().color = new Color32(255, 255, 255, 255);
+                    testo.GetComponent<Text>().color = new Color32(255, 255, 255, 255);
 
 
 
@@ -293,9 +293,9 @@ public class IntroEngine : MonoBehaviour
         float scroll_percent = trailer_y / one_percent;
 
 
-        Color tmp2 = title.GetComponent<Image>().color;
-        tmp2.a = scroll_percent;
-        title.GetComponent<Image>().color = tmp2;
+        Color title_color = title.GetComponent<Image>().color;
+        title_color.a = scroll_percent;
+        title.GetComponent<Image>().color = title_color;
 
         float movepoint_result = (fixedmove - scroller.GetComponent<RectTransform>().position.y)*5;
         if (scroller.GetComponent<RectTransform>().position.y < fixedmove)
@@ -315,7 +315,7 @@ public class IntroEngine : MonoBehaviour
         float one_percent_mt = (minus * 12) / 100;
         float Difference_y = (-1) *(one_percent_mt);
       
-        iTween.MoveBy(scroller, iTween.Hash("y", (float)Difference_y, "easeType", "easeInOutCirc", "loopType", "none", "time", 1));
+        iTween.MoveBy(scroller, iTween.Hash("y", Difference_y, "easeType", "easeInOutCirc", "loopType", "none", "time", 1));
         
 
         
@@ -419,14 +419,14 @@ public class IntroEngine : MonoBehaviour
         for (int i = 0; i <= multiply - 1; i++)
         {
             yield return new WaitForSeconds(0.05f);
-            float newtest = i / 14.0f; //increment loading image 
+            float newAlpha = i / 14.0f; //increment loading image 
 
 
-            float min = 1f - 0.071f * i;
-        GameObject.Find("background_song").GetComponent<AudioSource>().volume = min;
+            float volume = 1f - 0.071f * i;
+        GameObject.Find("background_song").GetComponent<AudioSource>().volume = volume;
 
-            loadingLevelFade.GetComponent<CanvasRenderer>().SetAlpha(newtest);
-            GameObject.Find("Canvas2 DO NOT MOVE").GetComponent<CanvasGroup>().alpha = (100 - (newtest * 100)) / 100; // Rimuove il menu
+            loadingLevelFade.GetComponent<CanvasRenderer>().SetAlpha(newAlpha);
+            GameObject.Find("Canvas2 DO NOT MOVE").GetComponent<CanvasGroup>().alpha = (100 - (newAlpha * 100)) / 100; // Rimuove il menu
 
             GameObject.Find("Particle System").GetComponent<Transform>().position = new Vector3(GameObject.Find("Particle System").GetComponent<Transform>().position.x, GameObject.Find("Particle System").GetComponent<Transform>().position.y - 200, GameObject.Find("Particle System").GetComponent<Transform>().position.z);    
 
