@@ -33,7 +33,7 @@ public class RatePref : MonoBehaviour
             ratePreference data = (ratePreference)bf.Deserialize(file);
             file.Close();
             rateIs = data.rate;
-            Debug.Log(("rateIs = " + rateIs));
+            Debug.Log("rateIs = " + rateIs);
         }
         else
         {

@@ -14,7 +14,7 @@ public class SaveLoad : MonoBehaviour
         Load();
         for (int p = 0; p < 10; p++)
         {
-            Debug.Log((myArrayList[p] + " on pos " + p));
+            Debug.Log(myArrayList[p] + " on pos " + p);
         }
     }
 
