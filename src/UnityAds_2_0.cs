@@ -13,9 +13,7 @@ public class UnityAds_2_0 : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        string gameId = null;
-
-        gameId = androidGameId;
+        string gameId = androidGameId;
 
         if (Advertisement.isSupported && !Advertisement.isInitialized)
         {
